@@ -31,6 +31,7 @@ namespace CyneNo
                         // Closing the writer flushes it and closes the pipe, which ends the
                         // message for the server.
                         writer.Close();
+                        success = true;
                     }
                 }
             }
