@@ -21,6 +21,7 @@ namespace ActiveDesktopUI_WPF
         public WallpaperItem(Wallpaper w, RequestType type,
             double height, Action<WallpaperItem> onClick)
         {
+            this.wallpaper = w;
             this.onClick = onClick;
             double stroke = 5.0;
 
