@@ -12,6 +12,8 @@ namespace ActiveDesktop.Tests
 
             Assert.Equal(Path.Combine(target, "core", "Active_Desktop.exe"), SetupHost.Program.Run("install", target));
             Assert.Equal("", SetupHost.Program.Run("uninstall", target));
+            // Uninstalling again, with the value already gone, is no error.
+            Assert.Equal("", SetupHost.Program.Run("uninstall", target));
         }
     }
 }
