@@ -378,7 +378,6 @@ namespace ActiveDesktopUI_WPF
                     if (this.buttonClearWallpaper != null)
                     {
                         this.buttonClearWallpaper.Margin = new Thickness(0, 0, ActualWidth * 0.035, 0);
-                        this.buttonClearWallpaper.Visibility = System.Windows.Visibility.Visible;
                     }
 
                     if (this.scrollViewerWebWallpapers != null)
