@@ -17,6 +17,8 @@ namespace Active_Desktop
         public static void Main()
         {
             string current = "";
+            // The folder of the last _opensettings: the program sends each change after it.
+            string open = "";
             Dictionary<string, Dictionary<string, string>> values = new Dictionary<string, Dictionary<string, string>>();
 
             NamedPipeServerStream next = newServer();
@@ -56,6 +58,7 @@ namespace Active_Desktop
                             reply = current;
                             break;
                         case "_opensettings":
+                            open = value;
                             Dictionary<string, string> kept;
                             values.TryGetValue(value, out kept);
                             reply = "{" + string.Join(", ", (kept ?? new Dictionary<string, string>())
@@ -66,9 +69,9 @@ namespace Active_Desktop
                         case "_closesettings":
                             break;
                         default:
-                            if (!values.ContainsKey(current))
-                                values[current] = new Dictionary<string, string>();
-                            values[current][name] = value;
+                            if (!values.ContainsKey(open))
+                                values[open] = new Dictionary<string, string>();
+                            values[open][name] = value;
                             break;
                     }
 
