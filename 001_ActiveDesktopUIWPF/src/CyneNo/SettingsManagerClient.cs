@@ -48,21 +48,23 @@ namespace CyneNo
             String ret = "N/A";
             try
             {
-                NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut);
-                pipeClient.Connect(100);
-                StreamWriter writer = new StreamWriter(pipeClient);
-                StreamReader reader = new StreamReader(pipeClient);
+                using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut))
+                {
+                    pipeClient.Connect(100);
+                    StreamWriter writer = new StreamWriter(pipeClient);
+                    StreamReader reader = new StreamReader(pipeClient);
 
-                writer.Write('\"' + name + "\" : \"" + value + "\"");
-                // Flush without closing, so the request reaches the server while the pipe stays
-                // open for the reply.
-                writer.Flush();
-                // Blocks until the server closes its end. Trailing NULs are stripped, and on a
-                // timeout or IO error the result stays "N/A".
-                var response = reader.ReadToEnd().TrimEnd('\0');
-                ret = response;
+                    writer.Write('\"' + name + "\" : \"" + value + "\"");
+                    // Flush without closing, so the request reaches the server while the pipe stays
+                    // open for the reply.
+                    writer.Flush();
+                    // Blocks until the server closes its end. Trailing NULs are stripped, and on a
+                    // timeout or IO error the result stays "N/A".
+                    var response = reader.ReadToEnd().TrimEnd('\0');
+                    ret = response;
 
-                reader.Close();
+                    reader.Close();
+                }
             }
             catch (TimeoutException e)
             {
