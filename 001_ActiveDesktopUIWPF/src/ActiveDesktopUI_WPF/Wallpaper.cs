@@ -6,6 +6,7 @@ using System.Windows.Media.Imaging;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
+using System.Globalization;
 
 namespace ActiveDesktopUI_WPF
 {
@@ -79,10 +80,10 @@ namespace ActiveDesktopUI_WPF
         public double Price { get { return price; } set { price = value; } }
 
         /// <summary>
-        /// Stored as a double, so "2.10" reads back as "2.1". Text that fails to parse leaves
-        /// version at 0.
+        /// Stored as a double, so "2.10" reads back as "2.1". Read and written with a dot whatever
+        /// the culture. Text that fails to parse leaves version at 0.
         /// </summary>
-        public String Version { get { return version.ToString(); } set { double.TryParse(value, out version); } }
+        public String Version { get { return version.ToString(CultureInfo.InvariantCulture); } set { double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out version); } }
 
         public double getVersion() {
             return version;
@@ -106,9 +107,8 @@ namespace ActiveDesktopUI_WPF
                 BitmapEncoder enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
                 enc.Save(outStream);
-                Bitmap bitmap = new Bitmap(outStream);
-
-                return new Bitmap(bitmap);
+                using (Bitmap bitmap = new Bitmap(outStream))
+                    return new Bitmap(bitmap);
             }
         }
 
