@@ -26,9 +26,9 @@ namespace ActiveDesktopUI_WPF
             double stroke = 5.0;
 
             this.Margin = new System.Windows.Thickness(1.0, 5, 2.0, 5);
-            // The outer height adds one stroke width so the highlight rectangle behind the content
-            // has room to show around it.
-            this.Height = height + stroke;
+            // The outer height adds one stroke width above and one below, the border's padding, so
+            // the highlight rectangle behind the content has room to show around it.
+            this.Height = height + 2 * stroke;
             this.Background = System.Windows.Media.Brushes.Transparent;
 
             // Set the Rectangle that goes behind the item
