@@ -547,13 +547,9 @@ namespace ActiveDesktopUI_WPF
                 }
                 else
                 {
-                    StreamReader sr = File.OpenText(dir + "\\config.json");
-                    JSONData jCfg = JSONParser.parseJSON(sr.ReadToEnd());
-                    sr.Close();
+                    JSONData jCfg = JSONParser.parseJSON(File.ReadAllText(dir + "\\config.json"));
 
-                    sr = File.OpenText(dir + "\\" + ((Dictionary<string, JSONData.JSONNode>)jCfg.root.data)["settingsdescription"].data);
-                    jDes = JSONParser.parseJSON(sr.ReadToEnd());
-                    sr.Close();
+                    jDes = JSONParser.parseJSON(File.ReadAllText(dir + "\\" + ((Dictionary<string, JSONData.JSONNode>)jCfg.root.data)["settingsdescription"].data));
                 }
 
                 Dictionary<string, JSONData.JSONNode> dDes = (Dictionary<string, JSONData.JSONNode>)jDes.root.data;
@@ -631,14 +627,10 @@ namespace ActiveDesktopUI_WPF
             // The path ends with a backslash, so file names are appended directly here. Wallpaper
             // folders elsewhere are joined with "\\".
             string dDefault = Strings.backgroundProcessDir + @"miniwallpaper\";
-            StreamReader sr = File.OpenText(dDefault + "config.json");
-            JSONData jdTemp = JSONParser.parseJSON(sr.ReadToEnd());
-            sr.Close();
+            JSONData jdTemp = JSONParser.parseJSON(File.ReadAllText(dDefault + "config.json"));
 
-            // The default wallpaper reads its "description" entry, not "settingsdescription". This
-            // reader is not closed before the method returns.
-            sr = File.OpenText(dDefault + ((Dictionary<string, JSONData.JSONNode>)jdTemp.root.data)["description"].data);
-            JSONData jDes = JSONParser.parseJSON(sr.ReadToEnd());
+            // The default wallpaper reads its "description" entry, not "settingsdescription".
+            JSONData jDes = JSONParser.parseJSON(File.ReadAllText(dDefault + ((Dictionary<string, JSONData.JSONNode>)jdTemp.root.data)["description"].data));
 
             Dictionary<string, JSONData.JSONNode> dDes = (Dictionary<string, JSONData.JSONNode>)jDes.root.data;
 
@@ -669,26 +661,22 @@ namespace ActiveDesktopUI_WPF
 
         /// <summary>
         /// Returns false when this app's version is lower than the one the wallpaper requires.
-        /// Versions are compared as doubles, so "1.10" parses to 1.1 and counts as lower than
-        /// "1.5". Both strings are parsed with the current culture. A missing "requirements" entry
-        /// or an unparsable version throws instead of returning.
+        /// Versions are compared part by part, so "1.10" counts as higher than "1.5". A missing
+        /// "requirements" entry or a version that is not "major.minor[.build[.revision]]" throws
+        /// instead of returning.
         /// </summary>
         private bool checkWallpaperVersionCompat(string rootPath, out string requiredVersion)
         {
-            StreamReader sr = File.OpenText(rootPath + "\\config.json");
-            JSONData jCfg = JSONParser.parseJSON(sr.ReadToEnd());
-            sr.Close();
+            JSONData jCfg = JSONParser.parseJSON(File.ReadAllText(rootPath + "\\config.json"));
 
-            sr = File.OpenText(rootPath + "\\" + ((Dictionary<string, JSONData.JSONNode>)jCfg.root.data)["settingsdescription"].data);
-            JSONData jDes = JSONParser.parseJSON(sr.ReadToEnd());
-            sr.Close();
+            JSONData jDes = JSONParser.parseJSON(File.ReadAllText(rootPath + "\\" + ((Dictionary<string, JSONData.JSONNode>)jCfg.root.data)["settingsdescription"].data));
 
             Dictionary<string, JSONData.JSONNode> dDes = (Dictionary<string, JSONData.JSONNode>)jDes.root.data;
 
             requiredVersion = (string)((Dictionary<string, JSONData.JSONNode>)dDes["requirements"].data)["version"].data;
 
-            double required = double.Parse(requiredVersion);
-            double actual = double.Parse(Strings.version);
+            Version required = new Version(requiredVersion);
+            Version actual = new Version(Strings.version);
 
             if (actual < required) return false;
 
