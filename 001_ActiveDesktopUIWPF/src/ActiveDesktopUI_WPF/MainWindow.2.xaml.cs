@@ -103,8 +103,6 @@ namespace ActiveDesktopUI_WPF
 
                     if (this.labelMyWallpapers != null)
                     {
-                        // labelMyWallpapers is dereferenced further down without a null check,
-                        // when the more-wallpapers label is placed.
                         this.labelMyWallpapers.Margin = new Thickness(this.ActualWidth * 0.005, this.gridExplorer.Height * 0.16, 0, 0);
                         this.labelMyWallpapers.FontSize = this.ActualWidth * 0.024;
                         this.labelMyWallpapers.Opacity = 0.0;
@@ -116,7 +114,7 @@ namespace ActiveDesktopUI_WPF
                         // A negative left margin equal to its own width puts the element just off
                         // the left edge. ActualWidth still holds the size from the last layout
                         // pass, not the size set just above.
-                        this.labelMoreWallpapersButton.Margin = new Thickness(-labelMyWallpapers.ActualWidth, this.ActualHeight * 0.06, 0, 0);
+                        this.labelMoreWallpapersButton.Margin = new Thickness(-labelMoreWallpapersButton.ActualWidth, this.ActualHeight * 0.06, 0, 0);
                         this.labelMoreWallpapersButton.Visibility = System.Windows.Visibility.Hidden;
                     }
 
@@ -512,10 +510,8 @@ namespace ActiveDesktopUI_WPF
 
                     if (this.scrollViewerWebWallpapers != null)
                     {
-                        // This top margin uses Height, the requested height, while every other
-                        // size here uses ActualHeight. The height below then subtracts that margin
-                        // and a further 50 px.
-                        this.scrollViewerWebWallpapers.Margin = new Thickness(0, this.Height * 0.2, 0, 0);
+                        // The height below subtracts this top margin and a further 50 px.
+                        this.scrollViewerWebWallpapers.Margin = new Thickness(0, this.ActualHeight * 0.2, 0, 0);
                         this.scrollViewerWebWallpapers.Width = this.ActualWidth * 0.95;
                         this.scrollViewerWebWallpapers.Height = this.ActualHeight - this.scrollViewerWebWallpapers.Margin.Top - 50;
                     }
@@ -613,15 +609,12 @@ namespace ActiveDesktopUI_WPF
                     if (this.labelVersionOrange != null)
                     {
                         this.labelVersionOrange.Visibility = System.Windows.Visibility.Visible;
-                        // The version label is measured and placed before its font size is set on
-                        // the last line of this block. It is positioned using the old font size
-                        // until the next resize.
+                        labelVersionOrange.FontSize = this.ActualWidth * 0.017;
                         Size silabelActiveDesktopOrange = CyneNo.Utils.MeasureString(labelActiveDesktopOrange);
                         Size silabelVersionOrange = CyneNo.Utils.MeasureString(labelVersionOrange);
                         this.labelVersionOrange.Margin = new Thickness(labelActiveDesktopOrange.Margin.Left + silabelActiveDesktopOrange.Width - silabelVersionOrange.Width,
                             labelActiveDesktopOrange.Margin.Top + silabelActiveDesktopOrange.Height * 0.9, 0, 0);
                         this.labelVersionOrange.Visibility = System.Windows.Visibility.Visible;
-                        labelVersionOrange.FontSize = this.ActualWidth * 0.017;
                     }
 
                     if (this.labelVersionBlue != null)
