@@ -18,10 +18,10 @@ namespace CustomInstallerModule
             CyneNo.SettingsManagerRegistry.getInstance()
                 .setRootKey(Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true));
 
-            string target_dir_path = System.IO.Path.GetFullPath(this.Context.Parameters["targetdir"] + "\\core\\Active_Desktop.exe");
+            string backgroundProcessPath = System.IO.Path.GetFullPath(this.Context.Parameters["targetdir"] + "\\core\\Active_Desktop.exe");
 
             CyneNo.SettingsManagerRegistry.getInstance()
-                .save("ActiveDesktop", target_dir_path);
+                .save("ActiveDesktop", backgroundProcessPath);
         }
 
         protected override void OnAfterUninstall(System.Collections.IDictionary savedState)

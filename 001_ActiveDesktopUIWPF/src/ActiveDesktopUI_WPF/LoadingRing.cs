@@ -168,25 +168,25 @@ namespace ActiveDesktopUI_WPF
 
             for(int i = 0; i < 5; i++)
             {
-                AnimatedCircle aux = new AnimatedCircle();
-                aux.circle = new Ellipse();
-                aux.circle.Fill = Brushes.White;
-                aux.circle.Width = aux.circle.Height = size / 10;
+                AnimatedCircle animatedCircle = new AnimatedCircle();
+                animatedCircle.circle = new Ellipse();
+                animatedCircle.circle.Fill = Brushes.White;
+                animatedCircle.circle.Width = animatedCircle.circle.Height = size / 10;
 
-                aux.circle.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-                aux.circle.HorizontalAlignment = HorizontalAlignment.Left;
+                animatedCircle.circle.VerticalAlignment = System.Windows.VerticalAlignment.Top;
+                animatedCircle.circle.HorizontalAlignment = HorizontalAlignment.Left;
                 // The left margin of size/2 puts each dot at the top centre. The path's circle
                 // then centres on the grid. For size 100 the dots are 10 wide.
-                aux.circle.Margin = new Thickness(size / 2, 0, 0, 0);
+                animatedCircle.circle.Margin = new Thickness(size / 2, 0, 0, 0);
 
                 // Dots stay invisible until animate() makes them opaque.
-                aux.circle.Opacity = 0;
-                Children.Add(aux.circle);
+                animatedCircle.circle.Opacity = 0;
+                Children.Add(animatedCircle.circle);
 
                 // Staggers the dots by 0.12 s each, from 0 to 0.48 s, so they trail one another
                 // around the ring.
-                aux.animation = new PathAnimation(aux.circle, size, 0.12 * i);
-                animatedCircles.Add(aux);
+                animatedCircle.animation = new PathAnimation(animatedCircle.circle, size, 0.12 * i);
+                animatedCircles.Add(animatedCircle);
             }
         }
 

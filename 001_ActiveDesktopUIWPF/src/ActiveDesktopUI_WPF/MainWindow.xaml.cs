@@ -280,7 +280,7 @@ namespace ActiveDesktopUI_WPF
             gridExplorer.Children.Add(buttonRefreshWeb);
             buttonRefreshWeb.Visibility = Visibility.Hidden;
 
-            EV_ListviewMyWallpapersScroll();
+            Ev_ScrollViewerMyWallpapersScroll();
 
         }
 
@@ -325,7 +325,7 @@ namespace ActiveDesktopUI_WPF
                         {
                             childItem = getUITree(node, commands);
                             childItem.Parent = item;
-                            item.Chidren.Add(childItem);
+                            item.Children.Add(childItem);
                             
                             // Row Factory
                             ((Grid)item.Control).RowDefinitions.Add(new RowDefinition());
@@ -340,16 +340,16 @@ namespace ActiveDesktopUI_WPF
                             liveGateBig.disconnect();
                             somethingWrong = true;
                             borderGridPreviewInner.Child = null;
-                            List<Inline> tr = new List<Inline>();
-                            tr.Add(new Run("-The wallpaper metadata has been corrupted\n"));
+                            List<Inline> message = new List<Inline>();
+                            message.Add(new Run("-The wallpaper metadata has been corrupted\n"));
 
-                            PopupError p_temp = new PopupError(
+                            PopupError popup = new PopupError(
                                 this,
-                                tr
+                                message
                                 );
 
-                            p_temp.show();
-                            gridExplorer.Children.Add(p_temp);
+                            popup.show();
+                            gridExplorer.Children.Add(popup);
                             Utils.Log(e.ToString());
                         }
                     }                    
@@ -627,10 +627,10 @@ namespace ActiveDesktopUI_WPF
             // The path ends with a backslash, so file names are appended directly here. Wallpaper
             // folders elsewhere are joined with "\\".
             string dDefault = Strings.backgroundProcessDir + @"miniwallpaper\";
-            JSONData jdTemp = JSONParser.parseJSON(File.ReadAllText(dDefault + "config.json"));
+            JSONData jCfg = JSONParser.parseJSON(File.ReadAllText(dDefault + "config.json"));
 
             // The default wallpaper reads its "description" entry, not "settingsdescription".
-            JSONData jDes = JSONParser.parseJSON(File.ReadAllText(dDefault + ((Dictionary<string, JSONData.JSONNode>)jdTemp.root.data)["description"].data));
+            JSONData jDes = JSONParser.parseJSON(File.ReadAllText(dDefault + ((Dictionary<string, JSONData.JSONNode>)jCfg.root.data)["description"].data));
 
             Dictionary<string, JSONData.JSONNode> dDes = (Dictionary<string, JSONData.JSONNode>)jDes.root.data;
 

@@ -17,7 +17,7 @@ namespace ActiveDesktopUI_WPF
     class SettingItem
     {
         public SettingItem Parent;
-        public List<SettingItem> Chidren = new List<SettingItem>();
+        public List<SettingItem> Children = new List<SettingItem>();
         public UIElement Control;
 
         private class ValueDependency
