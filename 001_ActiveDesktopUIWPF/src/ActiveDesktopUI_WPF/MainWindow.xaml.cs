@@ -193,7 +193,6 @@ namespace ActiveDesktopUI_WPF
                 Ev_ButtonClearWallpaper()
                 );
             {
-                Ev_ButtonClearWallpaper();
                 buttonClearWallpaper.HorizontalAlignment = HorizontalAlignment.Right;
                 buttonClearWallpaper.VerticalAlignment = VerticalAlignment.Bottom;
                 buttonClearWallpaper.Margin = new Thickness(0, 0, 5, 0);

@@ -24,7 +24,6 @@ namespace CyneNo
                 { 
                     pipeClient.Connect(100);
                     using (StreamWriter writer = new StreamWriter(pipeClient))
-                    using (StreamReader reader = new StreamReader(pipeClient))
                     {
 
                         writer.Write('\"'+name+"\" : \""+value+"\"");
@@ -60,8 +59,7 @@ namespace CyneNo
                     writer.Flush();
                     // Blocks until the server closes its end. Trailing NULs are stripped, and on a
                     // timeout or IO error the result stays "N/A".
-                    var response = reader.ReadToEnd().TrimEnd('\0');
-                    ret = response;
+                    ret = reader.ReadToEnd().TrimEnd('\0');
 
                     reader.Close();
                 }
