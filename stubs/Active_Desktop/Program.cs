@@ -50,6 +50,7 @@ namespace Active_Desktop
                     switch (name)
                     {
                         case "_shutdown":
+                            Environment.Exit(0);
                             return;
                         case "_wallpaper":
                             current = value;
