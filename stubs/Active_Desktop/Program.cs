@@ -50,7 +50,9 @@ namespace Active_Desktop
                     switch (name)
                     {
                         case "_shutdown":
-                            Environment.Exit(0);
+                            // Killed rather than exited: under Mono, Exit can wait on a blocked
+                            // finalizer thread for some 40 s while the process still holds its name.
+                            System.Diagnostics.Process.GetCurrentProcess().Kill();
                             return;
                         case "_wallpaper":
                             current = value;
